@@ -27,7 +27,7 @@ public class ButtonControl : MonoBehaviour {
 
 				Debug.Log(Input.touchCount);
 				// Move object across XY plane
-				mainCamera.transform.localPosition.Set(touchDeltaPosition.x, 0f, 0f);
+				mainCamera.transform.localPosition += new Vector3(touchDeltaPosition.x, 0f, 0f);
 			}
 		}
 	}
@@ -37,5 +37,10 @@ public class ButtonControl : MonoBehaviour {
 	/// </summary>
 	public void RestartLevel () {
 		Application.LoadLevel(Application.loadedLevelName);
+	}
+
+	// For the share button.
+	public void ShareText () {
+		new Quadris3D.Share().ShareText();
 	}
 }

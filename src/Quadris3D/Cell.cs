@@ -64,7 +64,7 @@ namespace Quadris3D {
 
 			this.u = u;
 			this.v = y; // v 为 y 值，显示平面
-			// This runs after isSelected, so originTile overrides the Normal tile set just above.
+			// This runs after isSelected, so originTile overrides the Origin tile set just above.
 			SetTile(originTile);
 		}
 
@@ -138,7 +138,7 @@ namespace Quadris3D {
 
 			// Bombs keep their tile when selection changes.
 			if (!isBomb()) {
-				SetTile(isselect ? TileType.Selected : TileType.Normal);
+				SetTile(isselect ? TileType.OriginSelected : TileType.Origin);
 			}
 
 			return this;

@@ -84,6 +84,7 @@ namespace Quadris3D
       Store.zLength = matrixWorld3D.GetLength(2) - 1;
       Fill3DField(matrixWorld3D);
       this.hiLightMaterial = hiLightMaterial;
+      this.normalMaterial = normalMaterial;
       this.selectMaterial = selectMaterial;
       this.topLineMaterial = topLineMaterial;
 
@@ -224,7 +225,7 @@ namespace Quadris3D
     /// </summary>
     public IEnumerator RemoveLines()
     {
-      RemoveEmptyLines();
+      yield return RemoveEmptyLines();
       yield return new WaitForSeconds(.5f);
       DrawField();
     }

@@ -87,8 +87,8 @@ namespace Quadris3D
         Vector2 fromPos = (Vector2)transform.position;
         Vector2 toPos = (Vector2)v;
         float t = 0;
-        // Each segment takes about 1/speed frames, and a speed of 0 never ends the loop. t stops
-        // before 1, so the final Lerp step is short of the target point.
+        // Each segment takes about 1/speed frames, and a speed of 0 never ends the loop. t grows
+        // before each Lerp step, so the last step ends on the point.
         while (t < 1f)
         {
           // A pressed event with the current position fires every frame of the move, so listeners
@@ -97,10 +97,10 @@ namespace Quadris3D
             FingerClick(this,
               new FieldEventArgs(isDown, transform.position, false));
 
+          t += speed;
           transform.position = Vector2.Lerp(fromPos, toPos, t);
           // Such a tiny wait finishes on the next frame, so this steps once per frame.
           yield return new WaitForSeconds(0.0000000001f);
-          t += speed;
         }
         yield return new WaitForSeconds(0.003f);
         SetFinger(FingerState.Pick);

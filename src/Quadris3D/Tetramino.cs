@@ -90,9 +90,8 @@ namespace Quadris3D
         public override bool Equals(object o)
         {
             Tetramino tetramino = o as Tetramino;
-            // object.Equals on arrays compares references, so two separately built equal shapes
-            // are not equal; a non-Tetramino argument throws.
-            return object.Equals((object)this.b, (object)tetramino.b);
+            // ToString holds both the size and every cell.
+            return tetramino != null && ToString() == tetramino.ToString();
         }
     }
 
