@@ -7,7 +7,7 @@ using UnityEngine;
 
 var scene = new Scene();
 Engine.loadLevel = name => scene = new Scene();
-Settle();
+Scene.Settle();
 Show();
 
 string line;
@@ -17,19 +17,16 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
   if (word.Length == 0) continue;
   Console.WriteLine("> " + line);
   var game = scene.game;
-  var camera = Camera.main;
-  // A spot where nothing shows, for the drags that turn and zoom.
-  var empty = new Vector3(camera.pixelWidth - 320, camera.pixelHeight - 10);
   switch (word[0])
   {
-    case "tap": Tap(CellPoint(word)); break;
-    case "drag": Drag(game.field.figure.blockList[0].GetScreenCoord(), CellPoint(word)); break;
+    case "tap": Scene.Tap(scene.CellPoint(int.Parse(word[1]), int.Parse(word[2]))); break;
+    case "drag": Scene.Drag(game.field.figure.blockList[0].GetScreenCoord(), scene.CellPoint(int.Parse(word[1]), int.Parse(word[2]))); break;
     case "bomb":
       if (game.bombCollector.bomb == null) Console.WriteLine("no bomb");
-      else Tap(camera.WorldToScreenPoint(game.bombCollector.bomb.transform.position));
+      else Scene.Tap(Camera.main.WorldToScreenPoint(game.bombCollector.bomb.transform.position));
       break;
-    case "turn": Drag(empty, empty + new Vector3(word[1] == "left" ? -300 : 300, 0)); break;
-    case "zoom": Drag(empty, empty + new Vector3(0, word[1] == "in" ? 300 : -300)); break;
+    case "turn": Scene.DragOnNothing(new Vector3(word[1] == "left" ? -300 : 300, 0)); break;
+    case "zoom": Scene.DragOnNothing(new Vector3(0, word[1] == "in" ? 300 : -300)); break;
     case "hint": game.Hint(); break;
     case "share": scene.buttonControl.ShareText(); break;
     case "restart": scene.buttonControl.RestartLevel(); break;
@@ -41,42 +38,8 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
       Console.WriteLine("commands: tap U V, drag U V, bomb, turn left|right, zoom in|out, hint, share, restart, escape, wait SECONDS");
       continue;
   }
-  Settle();
+  Scene.Settle();
   if (!Engine.quit) Show();
-}
-
-// Runs frames until nothing in the game is still moving or waiting.
-void Settle()
-{
-  Engine.Step();
-  do Engine.Step(); while (Engine.busy && !Engine.quit);
-}
-
-Vector3 CellPoint(string[] word)
-{
-  var cell = scene.game.field.GetCellFromUV(int.Parse(word[1]), int.Parse(word[2]));
-  return cell.GetScreenCoord();
-}
-
-void Tap(Vector3 point)
-{
-  Drag(point, point);
-}
-
-// Presses at one point, moves to the other over a few frames and lets go there.
-void Drag(Vector3 from, Vector3 to)
-{
-  Input.mousePosition = from;
-  Input.mouseButtonDown = Input.mouseButton = true;
-  for (int i = 1; i <= 10 && from != to; i++)
-  {
-    Engine.Step();
-    Input.mousePosition = Vector3.Lerp(from, to, i / 10f);
-  }
-  Engine.Step();
-  Input.mouseButton = false;
-  Input.mouseButtonUp = true;
-  Engine.Step();
 }
 
 void Show()
@@ -101,6 +64,8 @@ void Show()
   for (int i = 0; i < Math.Max(current.Length, next.Length); i++)
     Console.WriteLine($"{(i < current.Length ? current[i] : ""),-8}{(i < next.Length ? next[i] : "")}");
   Console.WriteLine($"score {game.scoreText.text}   hi score {game.hiScoreText.text}");
+  if (game.bombCollector.bomb != null)
+    Console.WriteLine("a bomb waits at " + Camera.main.WorldToScreenPoint(game.bombCollector.bomb.transform.position));
 }
 
 // The figure's blocks, u to the right and v upwards, as they would lie on a wall.

@@ -1,5 +1,5 @@
 // The host's part: builds in code the scene that Unity would load, from blank placeholder
-// objects (no meshes, sprites or art).
+// objects (no meshes, sprites or art), and acts on it as the player's finger would.
 using System;
 using Quadris3D;
 using UnityEngine;
@@ -54,6 +54,48 @@ public class Scene
     game.finger = tutorial;
     game.scoreText = new GameObject("Score").AddComponent<Text>();
     game.hiScoreText = new GameObject("HiScore").AddComponent<Text>();
+  }
+
+  // Where cell u, v shows on the screen.
+  public Vector3 CellPoint(int u, int v)
+  {
+    return game.field.GetCellFromUV(u, v).GetScreenCoord();
+  }
+
+  // Runs frames until nothing in the game is still moving or waiting.
+  public static void Settle()
+  {
+    Engine.Step();
+    do Engine.Step(); while (Engine.busy && !Engine.quit);
+  }
+
+  public static void Tap(Vector3 point)
+  {
+    Drag(point, point);
+  }
+
+  // The mouse as a finger: presses at one point, moves to the other over a few frames and
+  // lets go there.
+  public static void Drag(Vector3 from, Vector3 to)
+  {
+    Input.mousePosition = from;
+    Input.mouseButtonDown = Input.mouseButton = true;
+    for (int i = 1; i <= 10 && from != to; i++)
+    {
+      Engine.Step();
+      Input.mousePosition = Vector3.Lerp(from, to, i / 10f);
+    }
+    Engine.Step();
+    Input.mouseButton = false;
+    Input.mouseButtonUp = true;
+    Engine.Step();
+  }
+
+  // A drag from a spot where nothing shows: sideways it turns, up or down it zooms.
+  public static void DragOnNothing(Vector3 by)
+  {
+    var empty = new Vector3(Camera.main.pixelWidth - 320, Camera.main.pixelHeight - 10);
+    Drag(empty, empty + by);
   }
 
   static GameObject Child(string name, Transform parent, Vector3 localPosition)
