@@ -65,7 +65,7 @@ void Show()
     Console.WriteLine($"{(i < current.Length ? current[i] : ""),-8}{(i < next.Length ? next[i] : "")}");
   Console.WriteLine($"score {game.scoreText.text}   hi score {game.hiScoreText.text}");
   if (game.bombCollector.bomb != null)
-    Console.WriteLine("a bomb waits at " + Camera.main.WorldToScreenPoint(game.bombCollector.bomb.transform.position));
+    Console.WriteLine("a bomb waits above the field; bomb taps it");
 }
 
 // The figure's blocks, u to the right and v upwards, as they would lie on a wall.

@@ -79,7 +79,7 @@ public class Scene
   public static void Drag(Vector3 from, Vector3 to)
   {
     Input.mousePosition = from;
-    Input.mouseButtonDown = Input.mouseButton = true;
+    Input.mouseButton = true;
     for (int i = 1; i <= 10 && from != to; i++)
     {
       Engine.Step();

@@ -19,7 +19,7 @@ namespace Quadris3D
         block.SetTile(tile);
     }
 
-    // The place becomes the parent, and the figure slides there.
+    // The place becomes the parent; the figure turns as the place and slides there.
     public void MoveTo(Transform place)
     {
       transform.parent = place;

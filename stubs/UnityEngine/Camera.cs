@@ -86,11 +86,10 @@ namespace UnityEngine
         public Material material;
     }
 
+    // Particles are not drawn here.
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Sprite : Object { }

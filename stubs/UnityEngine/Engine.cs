@@ -13,7 +13,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float frameTime = 0.02f;
-        public static float time;
+        internal static float time;
         public static bool quit;
         public static Action<string> loadLevel;
         internal static List<GameObject> objects = new List<GameObject>();
@@ -130,7 +130,7 @@ namespace UnityEngine
 
     public enum KeyCode { None, Escape }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {
@@ -141,13 +141,11 @@ namespace UnityEngine
     // Set by the host before each frame; presses and releases last one frame.
     public static class Input
     {
-        public static bool mouseButtonDown, mouseButton, mouseButtonUp;
+        public static bool mouseButton, mouseButtonUp;
         public static Vector3 mousePosition;
         public static KeyCode keyDown;
         public static Touch[] touches = new Touch[0];
         public static bool simulateMouseWithTouches;
-
-        public static bool GetMouseButtonDown(int button) { return mouseButtonDown; }
 
         public static bool GetMouseButton(int button) { return mouseButton; }
 
@@ -161,7 +159,7 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            mouseButtonDown = mouseButtonUp = false;
+            mouseButtonUp = false;
             keyDown = KeyCode.None;
             touches = new Touch[0];
         }
