@@ -147,7 +147,7 @@ namespace Quadris3D
 				// FindChild returns null when no child has that name, and the catch turns that
 				// case into false.
 				try {
-					return trans.gameObject == gameObj || transform.gameObject == hit.transform.gameObject;
+					return transform.gameObject == hit.transform.gameObject || trans.gameObject == gameObj;
 				} catch(System.Exception) {}
 
 				return false;

@@ -137,7 +137,7 @@ namespace Quadris3D
       var initRot = live.rotation;
       // The rotation is cleared for the moment so the offset follows the unrotated cell axes, then
       // restored so the visible tile is left as it was.
-      live.rotation = new Quaternion();
+      live.rotation = Quaternion.identity;
 
       Vector3 result = live.TransformPoint(bounds / 2);
       live.rotation = initRot;
@@ -681,7 +681,7 @@ namespace Quadris3D
         // Block x, y, z were set to grid positions.
         return (Cell)matrixWorld3D.GetValue(bl.x, bl.y, bl.z);
       }
-      catch (UnityException)
+      catch (Exception)
       {
         return null;
       }
@@ -766,12 +766,12 @@ namespace Quadris3D
         res.z = 0;
         res.x = u - (Store.xLength * 4);
       }
-      else if (u > Store.xLength * 4 - 4)
+      else if (u > Store.xLength * 3)
       {
         res.x = 0;
         res.z = (Store.xLength * 4) - u;
       }
-      else if (u > Store.xLength * 3 - 4)
+      else if (u > Store.xLength * 2)
       {
         res.x = (Store.xLength * 3) - u;
         res.z = Store.zLength;

@@ -101,8 +101,6 @@ namespace UnityEngine
         public RangeAttribute(float min, float max) { }
     }
 
-    public class UnityException : Exception { }
-
     // A plain stand-in of the phone: builder calls are kept on the object, statics answer by
     // name, and startActivity prints what would be shared.
     public class AndroidJavaObject

@@ -167,6 +167,11 @@ public class GameTests
   public void DraggingOnNothingTurnsAndZoomsTheCamera()
   {
     Start();
+    // A block hit on its own object, not on a tile child, shows too.
+    var own = new GameObject("Own");
+    own.AddComponent<BoxCollider>();
+    own.transform.position = new Vector3(0, 0, -4);
+    Assert.True(own.AddComponent<Block>().isVisible());
     Assert.False(field.GetCellFromUV(5, 1).isVisible());
     Scene.DragOnNothing(new Vector3(300, 0));
     Assert.True(field.GetCellFromUV(5, 1).isVisible());
@@ -225,6 +230,9 @@ public class GameTests
     Assert.Same(row[11], field.GetCellFromUV(-1, 1));
     Assert.Equal(new float[] { 0, 0, 0, 45, 90, 90, 135, 180, 180, 225, 270, 270 },
       Enumerable.Range(0, 12).Select(u => field.GetAngleToUV(u, 0)));
+    var big = new Field(6, game.cellPrefab, new GameObject("Big").transform, game.placeCurrent, game.placeNext,
+      game.figurePrefab, TileType.Origin, TileType.OriginLow, TileType.OriginSelected, TileType.OriginSelected);
+    Assert.All(Enumerable.Range(0, 20), u => Assert.Equal(u, big.GetCellFromUV(u, 1).u));
   }
 
   [Fact]
