@@ -61,9 +61,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        // The all-zero value acts as identity.
-        Quaternion Fixed { get { return x == 0 && y == 0 && z == 0 && w == 0 ? identity : this; } }
-
         static Quaternion AngleAxis(float degrees, float ax, float ay, float az)
         {
             double half = degrees * Math.PI / 360, s = Math.Sin(half);
@@ -80,13 +77,11 @@ namespace UnityEngine
 
         public static Quaternion Inverse(Quaternion q)
         {
-            q = q.Fixed;
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
-            a = a.Fixed; b = b.Fixed;
             return new Quaternion(
                 a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
                 a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -101,7 +96,6 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            q = q.Fixed;
             var u = new Vector3(q.x, q.y, q.z);
             var t = Cross(u, v) * 2;
             return v + t * q.w + Cross(u, t);
