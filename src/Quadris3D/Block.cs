@@ -158,7 +158,7 @@ namespace Quadris3D
 
 		public bool isVisible()
 		{
-			return isVisibleAtPoint((Vector2)GetScreenCoord());
+			return isVisibleAtPoint(GetScreenCoord());
 		}
 
 		#endregion

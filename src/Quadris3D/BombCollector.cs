@@ -64,7 +64,7 @@ namespace Quadris3D {
 			mybombs++;
 
 			// 生成炸弹
-			bomb = (GameObject) UnityEngine.Object.Instantiate (bombPrefab);
+			bomb = UnityEngine.Object.Instantiate (bombPrefab);
 			bomb.transform.parent = bombPlace;
 			bomb.transform.position = sel.live.transform.position;
 

@@ -71,7 +71,7 @@ namespace Quadris3D {
 		private void GenerateCell(Vector3 coordinate, Transform parent, GameObject prefab)
 		{
 			// 初始化游戏对象
-			live = (GameObject)GameObject.Instantiate(prefab);
+			live = GameObject.Instantiate(prefab);
 
 			// 把父类设置给格子
 			live.transform.SetParent(parent);

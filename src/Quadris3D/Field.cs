@@ -203,7 +203,7 @@ namespace Quadris3D
 
       return needGenerate ? new Cell(CalcPosition(x, y, z),
                 placeField, prefabCell,
-                originBlockTile, x, y, z, u) : (Cell)null;
+                originBlockTile, x, y, z, u) : null;
     }
 
     /// <summary>
@@ -472,7 +472,7 @@ namespace Quadris3D
     /// </summary>
     private void DrawCell(int x, int y, int z)
     {
-      Cell cell = (Cell)matrixWorld3D.GetValue(x, y, z);
+      Cell cell = matrixWorld3D[x, y, z];
 
       if (cell == null)
         return;
@@ -679,7 +679,7 @@ namespace Quadris3D
       {
         // The figure's own block coordinates index the grid, so this only resolves objects whose
         // Block x, y, z were set to grid positions.
-        return (Cell)matrixWorld3D.GetValue(bl.x, bl.y, bl.z);
+        return matrixWorld3D[bl.x, bl.y, bl.z];
       }
       catch (Exception)
       {
@@ -704,7 +704,7 @@ namespace Quadris3D
       {
         // Indices outside the array throw. The catch turns any such u or v into null, and the fit
         // checks rely on that.
-        return (Cell)matrixWorld3D.GetValue(x, y, z);
+        return matrixWorld3D[x, y, z];
       }
       catch (Exception)
       { }
@@ -756,7 +756,7 @@ namespace Quadris3D
     /// <returns>Vector3</returns>
     public Vector3 UVToXYZ(int u, int v)
     {
-      Vector3 res = new Vector3(0f, (float)v, 0f);
+      Vector3 res = new Vector3(0f, v, 0f);
       // C# % keeps the sign, so a negative u stays negative and takes the u < 0 branch. Because of
       // the modulo, the first branch can never run.
       u = u % (Store.xLength * 4);

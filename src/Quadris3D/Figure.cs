@@ -59,7 +59,7 @@ namespace Quadris3D
 
     private Vector3 CalcPosition(int x, int y)
     {
-      return new Vector3((float)x, (float)y, 0);
+      return new Vector3(x, y, 0);
     }
 
     public GameObject GenerateFigure(Transform place)

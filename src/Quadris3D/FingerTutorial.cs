@@ -77,15 +77,14 @@ namespace Quadris3D
 
     private IEnumerator FingerShowPoints(List<Vector3> points)
     {
-      Vector3 p = points.FirstOrDefault();
-      transform.position = p;
+      transform.position = points.FirstOrDefault();
       SetFinger(FingerState.Move);
       bool isDown = true;
 
       foreach (Vector3 v in points)
       {
-        Vector2 fromPos = (Vector2)transform.position;
-        Vector2 toPos = (Vector2)v;
+        Vector2 fromPos = transform.position;
+        Vector2 toPos = v;
         float t = 0;
         // Each segment takes about 1/speed frames, and a speed of 0 never ends the loop. t grows
         // before each Lerp step, so the last step ends on the point.

@@ -76,7 +76,7 @@ namespace Quadris3D
 
             // OrderByDescending on a bool puts the taken block first (true sorts after false), so
             // blocks[0] is the one that anchors the offset.
-            var blocksWithTakenFigureBlockAsFirstElement = field.figure.blockArray.Cast<Transform>().OrderByDescending(v => v == takedFigureBlock);
+            var blocksWithTakenFigureBlockAsFirstElement = field.figure.blockArray.OrderByDescending(v => v == takedFigureBlock);
             var blocks = blocksWithTakenFigureBlockAsFirstElement.ToArray();
 
             var takenFigureBlockLocalPosition = blocks[0].localPosition;
@@ -158,8 +158,7 @@ namespace Quadris3D
             Ray ray = Camera.main.ScreenPointToRay(mousePosition);
             RaycastHit hit;
             if (!Physics.Raycast(ray, out hit)) return null;
-            GameObject  go = hit.transform.gameObject;
-            return go;
+            return hit.transform.gameObject;
         }
 
 
