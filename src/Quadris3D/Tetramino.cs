@@ -5,7 +5,7 @@ namespace Quadris3D
 {
     public class Tetramino
     {
-        private bool[,] b;
+        private bool[,] shape;
         public static Tetramino T = new Tetramino(".x.\nxxx");
         public static Tetramino O = new Tetramino("xx\nxx");
         public static Tetramino J = new Tetramino("x..\nxxx");
@@ -26,58 +26,58 @@ namespace Quadris3D
       Tetramino.Z
     };
 
-        public Tetramino(bool[,] b)
+        public Tetramino(bool[,] shape)
         {
-            this.b = b;
+            this.shape = shape;
         }
 
         public Tetramino(string s)
         {
-            string[] strArray = s.Split(new char[1] { '\n' });
+            string[] rows = s.Split('\n');
             // Rows are split on newlines; every row is expected to be as long as the first.
-            this.b = new bool[strArray.Length, strArray[0].Length];
-            for (int index1 = 0; index1 < this.b.GetLength(0); ++index1)
+            this.shape = new bool[rows.Length, rows[0].Length];
+            for (int row = 0; row < this.shape.GetLength(0); ++row)
             {
-                for (int index2 = 0; index2 < this.b.GetLength(1); ++index2)
-                    this.b[index1, index2] = strArray[index1].ToCharArray()[index2] == 'x' ? true : false;
+                for (int col = 0; col < this.shape.GetLength(1); ++col)
+                    this.shape[row, col] = rows[row][col] == 'x';
             }
         }
 
         public int getWidth()
         {
-            return this.b.GetLength(1);
+            return this.shape.GetLength(1);
         }
 
         public int getHeight()
         {
-            return this.b.GetLength(0);
+            return this.shape.GetLength(0);
         }
 
         public bool get(int row, int col)
         {
-            return this.b[row, col];
+            return this.shape[row, col];
         }
 
         public Tetramino rotateCW()
         {
             // Rotation swaps dimensions: a 2x3 shape becomes 3x2.
-            bool[,] flag = new bool[this.b.GetLength(1), this.b.GetLength(0)];
-            for (int index1 = 0; index1 < flag.GetLength(0); ++index1)
+            bool[,] rotated = new bool[this.shape.GetLength(1), this.shape.GetLength(0)];
+            for (int row = 0; row < rotated.GetLength(0); ++row)
             {
-                for (int index2 = 0; index2 < flag.GetLength(1); ++index2)
-                    flag[index1, index2] = this.b[flag.GetLength(1) - index2 - 1, index1];
+                for (int col = 0; col < rotated.GetLength(1); ++col)
+                    rotated[row, col] = this.shape[rotated.GetLength(1) - col - 1, row];
             }
-            return new Tetramino(flag);
+            return new Tetramino(rotated);
         }
 
         public override string ToString()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            for (int index1 = 0; index1 < this.b.GetLength(0); ++index1)
+            for (int row = 0; row < this.shape.GetLength(0); ++row)
             {
-                for (int index2 = 0; index2 < this.b.GetLength(1); ++index2)
+                for (int col = 0; col < this.shape.GetLength(1); ++col)
                 {
-                    if (this.b[index1, index2])
+                    if (this.shape[row, col])
                         stringBuilder.Append("x");
                     else
                         stringBuilder.Append(".");
