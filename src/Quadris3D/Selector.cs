@@ -70,13 +70,13 @@ namespace Quadris3D
 
 
         //подсветить фигуру под ячейкой fromCell, true если найдены все её блоки
-        public bool HighLightFigureUnder(Cell fromCell, Transform takedFigureBlock)
+        public bool HighLightFigureUnder(Cell fromCell, Transform takenFigureBlock)
         {
             ClearPrevSelected();
 
             // OrderByDescending on a bool puts the taken block first (true sorts after false), so
             // blocks[0] is the one that anchors the offset.
-            var blocksWithTakenFigureBlockAsFirstElement = field.figure.blockArray.OrderByDescending(v => v == takedFigureBlock);
+            var blocksWithTakenFigureBlockAsFirstElement = field.figure.blockArray.OrderByDescending(v => v == takenFigureBlock);
             var blocks = blocksWithTakenFigureBlockAsFirstElement.ToArray();
 
             var takenFigureBlockLocalPosition = blocks[0].localPosition;
@@ -87,14 +87,14 @@ namespace Quadris3D
 
             foreach (var block in blocks)
             {
-                var loalPosition = block.localPosition;
-                var figurePartRelativeV = Mathf.RoundToInt(loalPosition.y);
+                var localPosition = block.localPosition;
+                var figurePartRelativeV = Mathf.RoundToInt(localPosition.y);
                 int cellV = changeV + figurePartRelativeV;
                 // Blocks shifted outside the rows are skipped, so a partly off-field figure
                 // returns false instead of failing.
                 if (cellV < 0 || cellV > Store.yLength) continue;
 
-                var figurePartRelativeU = Mathf.RoundToInt(loalPosition.x);
+                var figurePartRelativeU = Mathf.RoundToInt(localPosition.x);
                 int cellU = changeU + figurePartRelativeU;
 
                 Cell target = field.GetCellFromUV(cellU, cellV);
