@@ -293,21 +293,21 @@ namespace Quadris3D
           ScoreChanged(this, new FieldEventArgs(score));
         }
 
-        var query = from l in frontLines
+        var frontQuery = from l in frontLines
                     select new { s = "f", side = CubeSide.Front, val = l };
 
-        var query2 = from l in backLines
+        var backQuery = from l in backLines
                      select new { s = "b", side = CubeSide.Back, val = l };
 
-        var query3 = from l in leftLines
+        var leftQuery = from l in leftLines
                      select new { s = "l", side = CubeSide.Left, val = l };
 
-        var query4 = from l in rightLines
+        var rightQuery = from l in rightLines
                      select new { s = "r", side = CubeSide.Right, val = l };
 
         // Rows are grouped by height, so a row empty on more than one wall is handled together.
         // The query is lazy and is enumerated again in the fill loop below.
-        var all = query.Union(query2).Union(query3).Union(query4).OrderBy(l => l.val).GroupBy(l => l.val);
+        var all = frontQuery.Union(backQuery).Union(leftQuery).Union(rightQuery).OrderBy(l => l.val).GroupBy(l => l.val);
 
         foreach (var group in all)
         {
