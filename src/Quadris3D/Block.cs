@@ -108,12 +108,12 @@ namespace Quadris3D
 
 			// Inactive children are included so that a hidden tile whose name matches the TileType
 			// name can be found.
-			var bombObj = GetComponentsInChildren<Transform>(true) // 找到与格子类型同名的子对象
+			var tileObjects = GetComponentsInChildren<Transform>(true) // 找到与格子类型同名的子对象
 				.Where (v => v.name == tile.ToString())
 				.Select(v => v.gameObject);
 
 			// 如果找到了目标类型，把当前显示的子对象全都关闭
-			if (bombObj.Count() != 0) {
+			if (tileObjects.Count() != 0) {
 				foreach(GameObject obj in objects)
 				{
 					obj.SetActive(false);
@@ -121,8 +121,8 @@ namespace Quadris3D
 			}
 
 			// 显示目标类型
-			if (bombObj.Count() != 0) {
-				foreach(GameObject obj in bombObj)
+			if (tileObjects.Count() != 0) {
+				foreach(GameObject obj in tileObjects)
 				{
 					obj.SetActive(true);
 				}

@@ -144,7 +144,7 @@ namespace Quadris3D
             Select(cell);
 
             //фигура разобрана, выделены разные фигуры
-            if (selected.Count > 1 && IsDiffFigures() == false)
+            if (selected.Count > 1 && IsOneFigure() == false)
             {
                 DeselectAll();
                 Select(cell);
@@ -164,7 +164,7 @@ namespace Quadris3D
 
 
         //проверка могут ли выделенные блоки быть из одной фигуры
-        bool IsDiffFigures()
+        bool IsOneFigure()
         {
 
             var firstSelectedCell = new Vector3(selected[0].u, selected[0].v);
